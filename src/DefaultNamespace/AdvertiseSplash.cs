@@ -30,7 +30,7 @@ namespace DefaultNamespace
         /// </summary>
         private void SetParent()
         {
-            var root = transform;
+            var root = transform.parent;
             var ui = FindObjectOfType<UIHudController>();
 
             if (ui == null)

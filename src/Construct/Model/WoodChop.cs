@@ -10,6 +10,7 @@ namespace Construct.Model
         [SerializeField] private ParticleSystem _chops2;
 
         private bool _play;
+        private GameObject _building;
 
         public void Show(Vector3 pos)
         {
@@ -24,14 +25,16 @@ namespace Construct.Model
 
         /// <summary>
         /// Only the first object tagged BuildFoundation is toggled; with none, nothing happens.
+        /// The object is kept once found, since a hidden object is no longer found by its tag.
         /// </summary>
         public void ShowConstructions(bool show)
         {
-            GameObject building = GameObject.FindGameObjectWithTag("BuildFoundation");
+            if (_building == null)
+                _building = GameObject.FindGameObjectWithTag("BuildFoundation");
 
-            if (building != null)
+            if (_building != null)
             {
-                building.SetActive(show);
+                _building.SetActive(show);
             }
         }
 

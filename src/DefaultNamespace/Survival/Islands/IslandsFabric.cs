@@ -5,6 +5,7 @@ using Survival.Controllers;
 using UnityEngine;
 using Zenject;
 using Random = UnityEngine.Random;
+using Index = DefaultNamespace.Survival.Islands.Data.Index;
 
 namespace DefaultNamespace.Survival.Islands {
     /// <summary>

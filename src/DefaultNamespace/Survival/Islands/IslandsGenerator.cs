@@ -5,6 +5,7 @@ using Acme.Gui.Signals;
 using Acme.Utils;
 using Acme.Utils.Serialization;
 using DefaultNamespace.Survival.Islands;
+using DefaultNamespace.Survival.Islands.Data;
 using Installers;
 using ModestTree;
 using Newtonsoft.Json;
@@ -17,6 +18,7 @@ using Survival.Signals;
 using UnityEngine;
 using Zenject;
 using Debug = UnityEngine.Debug;
+using Index = DefaultNamespace.Survival.Islands.Data.Index;
 
 namespace DefaultNamespace.Survival.Islands
 {
@@ -237,9 +239,6 @@ public class IslandsGenerator
                 // the island's type.
                 if (isNullContainers)
                 {
-                    // Clear on a null list throws here, so a model saved with null containers is
-                    // not repaired.
-                    model.Containers.Clear();
                     model.Containers = _fabric.CreateRandomContainers(model.IslandType);
                     Debug.LogErrorFormat("[IslandGenerator] Create new containers on island {0}\nisland type = {2}\nnew containers count = {1}" , 
                         model.Index.GetUid(), 

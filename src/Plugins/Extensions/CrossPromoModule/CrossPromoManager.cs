@@ -19,7 +19,7 @@ namespace Plugins.Extensions.CrossPromoModule
 
         // === PRIVATE FIELD ===
         private int _countLoadingSprites;
-        private string folderPath = "http://203.0.113.10/crosspromo/";
+        private string folderPath = Environment.GetEnvironmentVariable("CROSSPROMO_URL") ?? "http://203.0.113.10/crosspromo/";
         private string formatImage = ".png";
 
         private CrossPromoOnDisk _crossPromoOnDisk;
@@ -70,6 +70,16 @@ namespace Plugins.Extensions.CrossPromoModule
             D.Plain("[CrpssPromoManager] Parse json ok. count apps=" + GetCount()).Green.Log();
             D.Plain("[CrpssPromoManager] Ver=" + JsonParser.Instance.Version).Green.Log();
 
+            // Installed apps are dropped before the cache is used, so neither path promotes them.
+            // Marking and removing are separate passes so indices stay stable while SetEnabled
+            // walks the list.
+            for (int number = 0; number < GetCount(); number++)
+                _crossPromoArray.SetEnabled(number, !IsAppInstalled(_crossPromoArray.GetPackage(number)));
+
+            _crossPromoArray.RemoveAllDisabled();
+
+            D.Plain("[CrpssPromoManager] count apps after removed disabled=" + GetCount()).Green.Log();
+
             _crossPromoOnDisk = new CrossPromoOnDisk();
 
             // A matching version means icons from a previous run can be reused; one missing file
@@ -80,21 +90,8 @@ namespace Plugins.Extensions.CrossPromoModule
                 if (IsLoaded) return;
             }
 
-            // Filtering happens only on the download path, so a disk-cache hit keeps the list as
-            // parsed.
             if (GetCount() > 0)
-            {
-                // Marking and removing are separate passes so indices stay stable while SetEnabled
-                // walks the list.
-                for (int number = 0; number < GetCount(); number++)
-                    _crossPromoArray.SetEnabled(number, !IsAppInstalled(_crossPromoArray.GetPackage(number)));
-
-                _crossPromoArray.RemoveAllDisabled();
-
-                D.Plain("[CrpssPromoManager] count apps after removed disabled=" + GetCount()).Green.Log();
-
                 OnJsonLoaded();
-            }
         }
 
         public string GetLink(int number) => _crossPromoArray.GetLink(number);

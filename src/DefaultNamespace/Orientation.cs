@@ -1,0 +1,10 @@
+namespace DefaultNamespace
+{
+    public enum Orientation
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}
