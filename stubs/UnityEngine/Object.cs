@@ -53,6 +53,7 @@ namespace UnityEngine
     {
         private static readonly List<GameObject> Scene = new List<GameObject>();
         internal readonly List<Component> Components = new List<Component>();
+        private readonly List<Component> _asleep = new List<Component>();
 
         public GameObject(string name)
         {
@@ -67,7 +68,15 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Active() => Scene.Where(go => go.activeSelf).ToList();
 
-        public void SetActive(bool value) => activeSelf = value;
+        /// <summary>Components added while the object was inactive wake when it is first activated.</summary>
+        public void SetActive(bool value)
+        {
+            activeSelf = value;
+            if (!value) return;
+            foreach (var component in _asleep.ToList())
+                Call(component, "Awake", null);
+            _asleep.Clear();
+        }
 
         public T AddComponent<T>() where T : Component => (T) AddComponent(typeof(T));
 
@@ -82,7 +91,10 @@ namespace UnityEngine
             }
             else
                 Attach(component);
-            Call(component, "Awake", null);
+            if (activeSelf)
+                Call(component, "Awake", null);
+            else
+                _asleep.Add(component);
             return component;
         }
 
