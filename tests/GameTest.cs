@@ -30,7 +30,7 @@ namespace Game.Tests
             Console.SetOut(Log);
         }
 
-        public void Dispose() => Console.SetOut(_console);
+        public virtual void Dispose() => Console.SetOut(_console);
 
         protected static void ClearScene()
         {
