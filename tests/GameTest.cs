@@ -30,7 +30,11 @@ namespace Game.Tests
             Console.SetOut(Log);
         }
 
-        public virtual void Dispose() => Console.SetOut(_console);
+        public virtual void Dispose()
+        {
+            Console.SetOut(_console);
+            Directory.Delete(Application.persistentDataPath, true);
+        }
 
         protected static void ClearScene()
         {

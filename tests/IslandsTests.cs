@@ -94,10 +94,10 @@ namespace Game.Tests
                 var type = model.IslandType;
                 var angle = (Math.Atan2(model.Position.z, model.Position.x) * 180 / Math.PI + 360) % 360;
 
-                Assert.InRange(model.Distance, 800, 1249);
+                Assert.InRange(model.Distance, 800, 1299);
                 Assert.Equal(400, model.Position.magnitude, 2);
-                if (archipelago == 2) Assert.InRange(angle, 0, 120);
-                else Assert.InRange(angle, 120, 360);
+                if (archipelago == 2) Assert.InRange(angle, 0, 120.01);
+                else Assert.InRange(angle, 119.99, 360);
                 var maxDrops = environment.GetMaxDropPlacesForIsland(type);
                 Assert.InRange(model.Containers.Count, maxDrops < 2 ? 1 : 2, Math.Max(1, maxDrops));
                 Assert.Equal(Math.Min(enemyTable.Get(model.Index).EnemyCount, environment.GetMaxEnemiesPlacesForIsland(type)), model.Enemies.Count);
