@@ -180,6 +180,7 @@ namespace Game.Tests
 
             var end = container.Resolve<Quests.TutorialManager>().EndTutorialQuestName;
             start.Fire(end);
+            start.Fire("Tutorial35_NewIsland");
             Assert.Empty(generator.IslandManagers);
             done.Fire(end);
             Assert.Equal(4, generator.IslandManagers.Count);

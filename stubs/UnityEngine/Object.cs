@@ -44,8 +44,8 @@ namespace UnityEngine
         public void StartCoroutine(IEnumerator routine)
         {
             while (routine.MoveNext())
-                if (routine.Current is IEnumerator inner)
-                    StartCoroutine(inner);
+            {
+            }
         }
     }
 
