@@ -34,7 +34,7 @@ namespace Quests
         /// </summary>
         public TutorialJson GetJson() => _dataService.Has(SAVE_KEY) ? _dataService.GetObject<TutorialJson>(SAVE_KEY) : null;
 
-        public bool TutorDone() => GetJson() != null && GetJson().IsTutorialDone;
+        public bool TutorDone() => GetJson()?.IsTutorialDone == true;
 
         private void OnQuestDone(string name)
         {

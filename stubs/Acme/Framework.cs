@@ -1,6 +1,5 @@
 // Stand-in for the maker's framework (working): analytics, windows, the HUD, resources and the logger D.
 using System.Collections.Generic;
-using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
