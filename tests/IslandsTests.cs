@@ -163,6 +163,7 @@ namespace Game.Tests
             container.Resolve<TutorialDone>().Listen(() => tutorialDone++);
 
             container.Resolve<MovementController>().transform.position = new Vector3(500, 0, 0);
+            start.Fire("Tutorial38_ReturnToRaft");
             start.Fire("Tutorial35_NewIsland");
             start.Fire("Tutorial36_IslandZombie");
             Assert.Equal("0.0", generator.IslandManagers.Single().GetModel().id);

@@ -30,9 +30,14 @@ namespace UnityEngine
     }
 
     /// <summary>The device's Java side: answers for the packages installed on it.</summary>
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public static List<string> InstalledPackages { get; } = new List<string>();
+
+        /// <summary>No Java reference is held here, so there is nothing to release.</summary>
+        public void Dispose()
+        {
+        }
 
         public T Call<T>(string methodName, params object[] args) where T : AndroidJavaObject =>
             methodName == "getLaunchIntentForPackage" && !InstalledPackages.Contains((string) args[0])

@@ -60,6 +60,7 @@ public class IslandSwimSaver
         {
             _dataService.Delete ( SAVE_KEY );
         }
+        _entry = null;
     }
 
     public bool IsSwim(string id)

@@ -201,7 +201,9 @@ public class IslandsGenerator
             }
             if (index.IsTutorial())
             {
-                CreateTutorialIslands();
+                // Not CreateTutorialIslands: its Save would store the list only partly loaded.
+                if (!_stopCreateTutorialIslands)
+                    _islandManagers.Add(_fabric.CreateTutorialIsland());
             }
             else
             {
@@ -280,9 +282,9 @@ public class IslandsGenerator
             }
         }
 
-        if (name.Equals("Tutorial38_ReturnToRaft"))
+        if (name.Equals("Tutorial38_ReturnToRaft") && !_islandManagers.IsEmpty())
         {
-            // Requires at least one island to exist when this quest starts.
+            // The boat marker goes on the first island; after a restart mid-tutorial there may be none.
             _islandManagers[0].CreateBoatMarker();
         }
 
@@ -357,10 +359,12 @@ public class IslandsGenerator
         
         for (int i = 0; i < _loadedIds.Count; i++)
         {
-            if (_swimSaver.IsSwim(_loadedIds[i]) && i < _islandManagers.Count)
+            // Tutorial islands have no entry in _loadedIds, so the manager is found by its id.
+            var manager = _islandManagers.Find(m => m.GetModel().id == _loadedIds[i]);
+            if (_swimSaver.IsSwim(_loadedIds[i]) && manager != null)
             {
-                _islandManagers[i].GetModel().Distance = _swimSaver.GetRemainingDistance();
-                _islandManagers[i].StartMovingToIsland();
+                manager.GetModel().Distance = _swimSaver.GetRemainingDistance();
+                manager.StartMovingToIsland();
                 return;
             }
         }

@@ -176,9 +176,9 @@ namespace Plugins.Extensions.CrossPromoModule
         /// </summary>
         public bool IsAppInstalled(string bundleID)
         {
-            AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-            AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+            using AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            using AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
+            using AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
 
             Debug.Log(" ********LaunchOtherApp ");
 
@@ -196,6 +196,7 @@ namespace Plugins.Extensions.CrossPromoModule
             if (launchIntent == null)
                 return false;
 
+            launchIntent.Dispose();
             return true;
         }
     }
