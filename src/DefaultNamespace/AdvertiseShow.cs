@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Gui;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Advertising;

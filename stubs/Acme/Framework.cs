@@ -1,4 +1,4 @@
-// Stand-in for the maker's framework (working): analytics, windows, the HUD, resources and the logger D.
+// Stand-in for the maker's framework (working): analytics, windows, the HUD and the logger D.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -37,21 +37,6 @@ namespace Acme.Gui.Controllers
     {
         public OpenSignal<TWindow, TArg> Window<TWindow, TArg>() => new OpenSignal<TWindow, TArg>();
     }
-}
-
-namespace Acme.Resources
-{
-    public class ResourceFolder
-    {
-    }
-}
-
-namespace Acme.Utils
-{
-}
-
-namespace Acme.Utils.Serialization
-{
 }
 
 /// <summary>The framework's coloured logger: D.Plain(text).Green.Log() writes the text through Debug.Log.</summary>

@@ -1,5 +1,3 @@
-using Acme.Resources;
-using ResourceFolder = Acme.Resources.ResourceFolder;
 using UnityEngine;
 
 namespace Construct.Model

@@ -1,6 +1,4 @@
-using Adrvertise;
 using Acme.Cloud.DataService.Interfaces;
-using Advertising.Enums;
 using DefaultNamespace;
 using Quests;
 using Statistics;

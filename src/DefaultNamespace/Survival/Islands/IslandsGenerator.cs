@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Gui.Signals;
-using Acme.Utils;
-using Acme.Utils.Serialization;
-using DefaultNamespace.Survival.Islands;
 using DefaultNamespace.Survival.Islands.Data;
-using Installers;
 using ModestTree;
-using Newtonsoft.Json;
 using Quests;
 using Quests.Signals;
 using Statistics.Signals;
@@ -16,8 +10,6 @@ using Survival.Components;
 using Survival.Controllers;
 using Survival.Signals;
 using UnityEngine;
-using Zenject;
-using Debug = UnityEngine.Debug;
 using Index = DefaultNamespace.Survival.Islands.Data.Index;
 
 namespace DefaultNamespace.Survival.Islands

@@ -1,9 +1,6 @@
 using System;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Plugins.Extensions.CrossPromoModule.Classes;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace Plugins.Extensions.CrossPromoModule
 {
