@@ -120,7 +120,7 @@ namespace Game.Tests
             for (var degree = 0; degree <= 120; degree++)
             {
                 var crowd = new GameObject("crowd");
-                crowd.transform.position = new Vector3(400 * Mathf.Cos(degree * Mathf.PI / 180), 0, 400 * Mathf.Sin(degree * Mathf.PI / 180));
+                crowd.transform.position = new Vector3(400 * Mathf.Cos(degree * Mathf.Deg2Rad), 0, 400 * Mathf.Sin(degree * Mathf.Deg2Rad));
                 crowd.AddComponent<Collider>();
             }
 

@@ -48,7 +48,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float) Math.PI;
+        public const float Deg2Rad = (float) Math.PI / 180;
         public static float Cos(float f) => (float) Math.Cos(f);
         public static float Sin(float f) => (float) Math.Sin(f);
     }

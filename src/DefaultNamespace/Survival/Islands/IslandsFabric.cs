@@ -104,7 +104,7 @@ namespace DefaultNamespace.Survival.Islands {
                 for (var i = 0; i < count; i++)
                 {
                     var index = Random.Range(0, availableDropContainers.Count);
-                    if (availableDropContainers[index].Type == global::Survival.Controllers.DropContainerManager.Container.ContainerType.StorageClose)
+                    if (availableDropContainers[index].Type == DropContainerManager.Container.ContainerType.StorageClose)
                     {
                         countSC++;
                     }
@@ -196,7 +196,6 @@ namespace DefaultNamespace.Survival.Islands {
             // Picks a point on a circle of radius RADIUS_EARTH inside the archipelago's sector:
             // archipelago 2 uses degrees 0-120, all others 120-360.
             var direction = new Vector3();
-            var  rToD = Mathf.PI / 180;
             var sectorL = 120;
             var sectorR = 360;
             if (archipelago == 2)
@@ -210,7 +209,7 @@ namespace DefaultNamespace.Survival.Islands {
             {
                 //Получаем случайный угол в градусах внутри сектора архипелага
                 float randomAngle = Random.Range(sectorL, sectorR);
-                direction = new Vector3(RADIUS_EARTH * Mathf.Cos(randomAngle * rToD), 0, RADIUS_EARTH * Mathf.Sin(randomAngle * rToD));
+                direction = new Vector3(RADIUS_EARTH * Mathf.Cos(randomAngle * Mathf.Deg2Rad), 0, RADIUS_EARTH * Mathf.Sin(randomAngle * Mathf.Deg2Rad));
                 // A spot is accepted when at most two colliders lie within 60 units of it; after
                 // 200 failed tries this throws, which aborts island creation.
                 var islands = Physics.OverlapSphere(direction, 60);
@@ -292,11 +291,10 @@ namespace DefaultNamespace.Survival.Islands {
             var availableDropContainers = _environmentObjects.GetAvailableDropContainers(type);
             var drops = new List<DropContainersForIsland>();
             var countContainers = 3;
-            var indexes = new[] {0, 1, 2};
             for (int i = 0; i < countContainers; i++)
             {
                 var d = new DropContainersForIsland();
-                d.Container = availableDropContainers[indexes[i]];
+                d.Container = availableDropContainers[i];
                 drops.Add(d);
             }
             return drops;
@@ -305,9 +303,8 @@ namespace DefaultNamespace.Survival.Islands {
         List<Enemy> CreateTutorialEnemyForIsland(List<Enemy> availableEnemies)
         {
             var enemies = new List<Enemy>();
-            var enemy = new Enemy();
             // Requires at least two available enemies; always uses the one at position 1.
-            enemy = availableEnemies[1];
+            var enemy = availableEnemies[1];
             enemies.Add(enemy);
             return enemies;
         }
