@@ -46,7 +46,7 @@ namespace DefaultNamespace
             
             transform.parent = root;
             transform.SetAsLastSibling();
-            transform.localScale = new Vector3(1, 1, 1);
+            transform.localScale = Vector3.one;
             transform.localPosition = Vector3.zero;
         }
 
