@@ -176,10 +176,10 @@ public class IslandsGenerator
       
         // A saved tutorial island is not restored from its model; a fresh one is made unless
         // tutorial creation has been stopped. Only non-tutorial islands go into _loadedIds.
-        var javaScriptSerializer = _dataService.GetObject<IslandModels>(ISLANDS_SAVE_KEY);
+        var islandModels = _dataService.GetObject<IslandModels>(ISLANDS_SAVE_KEY);
         _loadedIds = new List<string>();
         var consoleString = "Load Islands Numbers!!! [archipelagoNumber.islandNumber.timerId]\n";
-        foreach (var model in javaScriptSerializer.Models)
+        foreach (var model in islandModels.Models)
         {
             if (model == null)
             {
@@ -199,9 +199,8 @@ public class IslandsGenerator
             }
             else
             {
-                var isNullContainers = false;
                 var containers = model.Containers;
-                isNullContainers = containers == null || containers.Count == 0;
+                var isNullContainers = containers == null || containers.Count == 0;
                 
                 if (containers == null)
                 {
@@ -319,15 +318,15 @@ public class IslandsGenerator
 
     public void Save()
     {
-        var ss = new IslandModels();
+        var islandModels = new IslandModels();
         var consoleString = "Save Islands Numbers !!!\n";
         foreach (var manager in _islandManagers)
         {
             consoleString += $" {manager.GetModel().Index.GetUid()}.{manager.GetModel().TimerId}";
-            ss.Models.Add(manager.GetModel());
+            islandModels.Models.Add(manager.GetModel());
         }
         Debug.Log(consoleString+"\n[archipelagoNumber.islandNumber.timerId]");
-        _dataService.SetObject(ISLANDS_SAVE_KEY, ss);
+        _dataService.SetObject(ISLANDS_SAVE_KEY, islandModels);
         _dataService.Save();
     }
 
