@@ -173,7 +173,7 @@ namespace DefaultNamespace
         public void ShowBanner(BannerPlace place)
         {
             // Reloaded here so a purchase saved since start hides the banner on the next request.
-            LoadDisabledAdvetise();
+            LoadDisabledAdvertise();
 
             if (_advDisabled)
             {
@@ -195,7 +195,7 @@ namespace DefaultNamespace
 
         public void Initialize()
         {
-            LoadDisabledAdvetise();
+            LoadDisabledAdvertise();
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace DefaultNamespace
             _dataService.Save();
         }
 
-        private void LoadDisabledAdvetise()
+        private void LoadDisabledAdvertise()
         {
             // A missing key means ads stay enabled.
             _advDisabled = false;

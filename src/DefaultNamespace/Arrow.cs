@@ -27,14 +27,14 @@ namespace DefaultNamespace
             {
                 // Right gives x factor -1, so the arrow moves to parent.x + width/2; Up gives -1
                 // on y. Other axis stays 0.
-                Vector3 fator = new Vector3(_orientation == Orientation.Right ? -1 :
+                Vector3 factor = new Vector3(_orientation == Orientation.Right ? -1 :
                         _orientation == Orientation.Left ? 1 : 0,
                     _orientation == Orientation.Up ? -1 :
                         _orientation == Orientation.Down ? 1 : 0, 0);
 
                 var rectSelf = GetComponent<RectTransform>();
                 var size = _parent.sizeDelta;
-                rectSelf.position = _parent.position - new Vector3(size.x * 0.5f * fator.x, size.y * 0.5f * fator.y, 0);
+                rectSelf.position = _parent.position - new Vector3(size.x * 0.5f * factor.x, size.y * 0.5f * factor.y, 0);
             }
         }
     }

@@ -30,7 +30,7 @@ namespace Survival.Helpers
         private float _time;
         private int _step;
         private int _showCount;
-        private int _currestStartGame = 0;
+        private int _currentStartGame = 0;
 
         public InterstitialController(TutorialDone tutorialDone, PlayerManager playerManager, AdvertiseShow advertise,
             StatisticsManager statistics, IDataService dataService, TutorialManager tutorialManager, StatisticsInc statisticsInc)
